@@ -49,7 +49,7 @@ namespace DataAccessEngine
             cs.Close();
 
             msOut.Flush();
-            byte[] b = msOut.GetBuffer();
+            byte[] b = msOut.ToArray();
             int c = 0, i;
             for (i = 0; i < b.Length; i++)
             {
@@ -57,7 +57,7 @@ namespace DataAccessEngine
                     c++;
             }
 
-            byte[] bytOut = new byte[c];
+            byte[] bytOut = new byte[b.Length];
             string s = "";
             for (i = 0; i < bytOut.Length; i++)
             {

@@ -1,0 +1,67 @@
+using System;
+using System.Data;
+using Xunit;
+
+namespace DataAccessEngine.Tests
+{
+    public class ReadWriteTests
+    {
+        public static readonly TheoryData<DatabaseType> Types = new TheoryData<DatabaseType>
+        {
+            DatabaseType.SQLite, DatabaseType.MySql, DatabaseType.Odbc, DatabaseType.Oracle, DatabaseType.OleDb
+        };
+
+        // A table of the test's own, written through DataTransaction with and without parameters.
+        static (DataQuery Query, string Table) Written(DatabaseType type, string prefix)
+        {
+            string cnn = Providers.ConnectionString(type), table = prefix + "_" + type.ToString().ToLower();
+            DataTransaction transaction = new DataTransaction(cnn, type);
+            transaction.ExecuteNoneQuery(CommandType.Text, "DROP TABLE IF EXISTS " + table);
+            Assert.True(transaction.ExecuteNoneQuery(CommandType.Text, "CREATE TABLE " + table + " (id INT, name VARCHAR(40))"));
+            Assert.True(transaction.ExecuteNoneQuery(CommandType.Text, "INSERT INTO " + table + " VALUES (1, 'plain')"));
+            Assert.True(transaction.ExecuteNoneQuery(CommandType.Text,
+                "INSERT INTO " + table + " VALUES (" + Providers.Mark(type, "id") + ", " + Providers.Mark(type, "name") + ")",
+                Providers.Parameters(type, ("id", 2), ("name", "bound"))));
+            return (new DataQuery(cnn, type), table);
+        }
+
+        [Theory]
+        [MemberData(nameof(Types))]
+        public void RowsWrittenAreReadBackByEveryCall(DatabaseType type)
+        {
+            var (query, table) = Written(type, "items");
+
+            DataSet set = query.GetDataSet("SELECT id, name FROM " + table + " ORDER BY id");
+            Assert.Equal(new object[] { "plain", "bound" }, new object[] { set.Tables[0].Rows[0]["name"], set.Tables[0].Rows[1]["name"] });
+
+            DataTable data = query.GetDataTable("SELECT name FROM " + table + " ORDER BY id DESC");
+            Assert.Equal(2, data.Rows.Count);
+            Assert.Equal("bound", data.Rows[0]["name"]);
+
+            Assert.Equal("plain", query.GetDataRow("SELECT name FROM " + table + " WHERE id = 1")["name"]);
+            DataRow row = query.GetDataRow("SELECT name FROM " + table + " WHERE id = " + Providers.Mark(type, "id"),
+                Providers.Parameters(type, ("id", 2)));
+            Assert.Equal("bound", row["name"]);
+            Assert.Null(query.GetDataRow("SELECT name FROM " + table + " WHERE id = 3"));
+        }
+
+        [Theory]
+        [MemberData(nameof(Types))]
+        public void FailuresGiveTheAnswersTheCodeDefines(DatabaseType type)
+        {
+            var (query, table) = Written(type, "broken");
+            DataTransaction transaction = new DataTransaction(Providers.ConnectionString(type), type);
+
+            Assert.False(transaction.ExecuteNoneQuery(CommandType.Text, "INSERT INTO no_such_table VALUES (1)"));
+            Assert.False(transaction.ExecuteNoneQuery(CommandType.Text, "DELETE FROM " + table, null));
+            Assert.Null(query.GetDataSet("SELECT nothing FROM no_such_table"));
+            Assert.Empty(query.GetDataTable("SELECT nothing FROM no_such_table").Columns);
+            Assert.Null(query.GetDataRow("SELECT nothing FROM no_such_table"));
+            Assert.Equal(2, query.GetDataTable("SELECT * FROM " + table).Rows.Count);
+
+            object wrongType = type == DatabaseType.SQLite ? Providers.Parameters(DatabaseType.MySql, ("id", 1)) : Providers.Parameters(DatabaseType.SQLite, ("id", 1));
+            Assert.Throws<InvalidCastException>(() => query.GetDataRow("SELECT 1", wrongType));
+            Assert.Throws<InvalidCastException>(() => transaction.ExecuteNoneQuery(CommandType.Text, "SELECT 1", wrongType));
+        }
+    }
+}
