@@ -1005,6 +1005,7 @@ namespace DataAccessEngine
                         values[i] = dr.GetValue(i);
                     }
                     main_dt.Rows.Add(values);
+                    dr.Close();
 
                     //Closing The Connection
                     myCommand.Connection.Close();
@@ -1057,6 +1058,7 @@ namespace DataAccessEngine
                         values[i] = dr.GetValue(i);
                     }
                     main_dt.Rows.Add(values);
+                    dr.Close();
 
                     //Closing The Connection
                     myCommand.Connection.Close();

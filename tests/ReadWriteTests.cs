@@ -12,7 +12,7 @@ namespace DataAccessEngine.Tests
         };
 
         // A table of the test's own, written through DataTransaction with and without parameters.
-        static (DataQuery Query, string Table) Written(DatabaseType type, string prefix)
+        static (DataQuery Query, string Table, DataTransaction Transaction) Written(DatabaseType type, string prefix)
         {
             string cnn = Providers.ConnectionString(type), table = prefix + "_" + type.ToString().ToLower();
             DataTransaction transaction = new DataTransaction(cnn, type);
@@ -22,14 +22,14 @@ namespace DataAccessEngine.Tests
             Assert.True(transaction.ExecuteNoneQuery(CommandType.Text,
                 "INSERT INTO " + table + " VALUES (" + Providers.Mark(type, "id") + ", " + Providers.Mark(type, "name") + ")",
                 Providers.Parameters(type, ("id", 2), ("name", "bound"))));
-            return (new DataQuery(cnn, type), table);
+            return (new DataQuery(cnn, type), table, transaction);
         }
 
         [Theory]
         [MemberData(nameof(Types))]
         public void RowsWrittenAreReadBackByEveryCall(DatabaseType type)
         {
-            var (query, table) = Written(type, "items");
+            var (query, table, transaction) = Written(type, "items");
 
             DataSet set = query.GetDataSet("SELECT id, name FROM " + table + " ORDER BY id");
             Assert.Equal(new object[] { "plain", "bound" }, new object[] { set.Tables[0].Rows[0]["name"], set.Tables[0].Rows[1]["name"] });
@@ -43,14 +43,16 @@ namespace DataAccessEngine.Tests
                 Providers.Parameters(type, ("id", 2)));
             Assert.Equal("bound", row["name"]);
             Assert.Null(query.GetDataRow("SELECT name FROM " + table + " WHERE id = 3"));
+            // A row read leaves the table free for the next write.
+            Assert.True(transaction.ExecuteNoneQuery(CommandType.Text, "DELETE FROM " + table));
+            Assert.Empty(query.GetDataTable("SELECT name FROM " + table).Rows);
         }
 
         [Theory]
         [MemberData(nameof(Types))]
         public void FailuresGiveTheAnswersTheCodeDefines(DatabaseType type)
         {
-            var (query, table) = Written(type, "broken");
-            DataTransaction transaction = new DataTransaction(Providers.ConnectionString(type), type);
+            var (query, table, transaction) = Written(type, "broken");
 
             Assert.False(transaction.ExecuteNoneQuery(CommandType.Text, "INSERT INTO no_such_table VALUES (1)"));
             Assert.False(transaction.ExecuteNoneQuery(CommandType.Text, "DELETE FROM " + table, null));

@@ -15,6 +15,9 @@ namespace DataAccessEngine.StandIns
 
         internal SQLiteConnection Inner;
 
+        // Closed with the connection, as the real providers close a connection's readers.
+        internal readonly List<SQLiteDataReader> Readers = new List<SQLiteDataReader>();
+
         internal string Setting(string key)
         {
             DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
@@ -31,6 +34,8 @@ namespace DataAccessEngine.StandIns
 
         public void Close()
         {
+            Readers.ForEach(reader => reader.Close());
+            Readers.Clear();
             if (Inner != null)
                 Inner.Close();
         }
@@ -62,7 +67,7 @@ namespace DataAccessEngine.StandIns
 
     public abstract class StandInCommand
     {
-        public CommandType CommandType { get; set; }
+        public CommandType CommandType { get; set; } = CommandType.Text;
         public string CommandText { get; set; }
         public StandInConnection Connection { get; set; }
         public List<StandInParameter> Parameters { get; } = new List<StandInParameter>();
@@ -97,7 +102,9 @@ namespace DataAccessEngine.StandIns
         {
             try
             {
-                return Prepare().ExecuteReader();
+                SQLiteDataReader reader = Prepare().ExecuteReader();
+                Connection.Readers.Add(reader);
+                return reader;
             }
             catch (Exception)
             {
