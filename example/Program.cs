@@ -26,18 +26,21 @@ string Mark(string name) => type switch { DatabaseType.Oracle => ":" + name, Dat
 DataTransaction transaction = new DataTransaction(cnn, type);
 transaction.ExecuteNoneQuery(CommandType.Text, "DROP TABLE IF EXISTS example");
 Console.WriteLine("create: " + transaction.ExecuteNoneQuery(CommandType.Text, "CREATE TABLE example (id INT, name VARCHAR(20))"));
+// On Oracle the ids come from a sequence, which DataInformation.LastIdentity reads back.
+if (type == DatabaseType.Oracle)
+    transaction.ExecuteNoneQuery(CommandType.Text, "CREATE SEQUENCE example_seq");
 foreach (var (id, name) in new[] { (1, "first"), (2, "second") })
     Console.WriteLine("insert: " + transaction.ExecuteNoneQuery(CommandType.Text,
-        "INSERT INTO example VALUES (" + id + ", " + Mark("name") + ")", Parameters("name", name)));
+        "INSERT INTO example VALUES (" + (type == DatabaseType.Oracle ? "example_seq.NEXTVAL" : id) + ", " + Mark("name") + ")", Parameters("name", name)));
 
 DataQuery query = new DataQuery(cnn, type);
 foreach (DataRow row in query.GetDataTable("SELECT id, name FROM example ORDER BY id").Rows)
     Console.WriteLine("row: " + row["id"] + " " + row["name"]);
 Console.WriteLine("row 2: " + query.GetDataRow("SELECT name FROM example WHERE id = " + Mark("id"), Parameters("id", 2))?["name"]);
 
-DataInformation information = new DataInformation(cnn, type);
+DataInformation information = new DataInformation(cnn, type) { OracleSequenceName = "example_seq" };
 Console.WriteLine("connections: " + information.ConnectionsNumber() + ", max: " + information.MaxConnection()
-    + ", row count: " + information.RowCount() + ", errors: " + information.TotalErrors());
+    + ", row count: " + information.RowCount() + ", errors: " + information.TotalErrors() + ", last identity: " + information.LastIdentity());
 Console.WriteLine("version: " + information.Version() + ", today: " + information.Today());
 DataAdministration administration = new DataAdministration(cnn, type);
 Console.WriteLine("user: " + administration.Username() + ", current user: " + administration.CurrentUser());
