@@ -26,6 +26,7 @@ namespace DataAccessEngine.Tests
             switch (type)
             {
                 case DatabaseType.MySql: return MySql;
+                case DatabaseType.Sql: return SqlServer.ConnectionString;
                 case DatabaseType.SQLite: return "Data Source=" + NewFile();
                 case DatabaseType.Odbc: return "Driver=SQLite3;Database=" + NewFile();
                 case DatabaseType.Oracle: return "Data Source=" + NewFile() + ";User Id=scott;Password=tiger";

@@ -8,7 +8,7 @@ namespace DataAccessEngine.Tests
     {
         public static readonly TheoryData<DatabaseType> Types = new TheoryData<DatabaseType>
         {
-            DatabaseType.SQLite, DatabaseType.MySql, DatabaseType.Odbc, DatabaseType.Oracle, DatabaseType.OleDb
+            DatabaseType.SQLite, DatabaseType.MySql, DatabaseType.Odbc, DatabaseType.Oracle, DatabaseType.OleDb, DatabaseType.Sql
         };
 
         // A table of the test's own, written through DataTransaction with and without parameters.
