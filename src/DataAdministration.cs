@@ -482,10 +482,22 @@ namespace DataAccessEngine
             }
         }
         /// <summary>
+        /// GRANT and REVOKE take no parameters for the user and object names, so they are pasted into
+        /// the text only when each part, joined by '.' or '@', is a plain name or one quoted with '',
+        /// "", `` or [] that holds only letters, digits, '_', '$', '#', '%', '.', '-' and spaces.
+        /// </summary>
+        private static bool IsName(string name)
+        {
+            const string Part = @"(\w[\w$#]*|'[\w$#%. -]*'|""[\w$#%. -]*""|`[\w$#%. -]*`|\[[\w$#%. -]*\])";
+            return System.Text.RegularExpressions.Regex.IsMatch(name ?? string.Empty, "^" + Part + "([.@]" + Part + ")*$");
+        }
+        /// <summary>
         /// Grant permission to object/table
         /// </summary>
         public bool GrantPermission(ObjectPermissions permission, string username, string objectname)
         {
+            if (!IsName(username) || !IsName(objectname))
+                return false;
             switch (myDbType)
             {
                 case DatabaseType.Sql:
@@ -503,6 +515,8 @@ namespace DataAccessEngine
         /// </summary>
         public bool RevokePermission(ObjectPermissions permission, string username, string objectname)
         {
+            if (!IsName(username) || !IsName(objectname))
+                return false;
             switch (myDbType)
             {
                 case DatabaseType.Sql:
