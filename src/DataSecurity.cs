@@ -32,7 +32,7 @@ namespace DataAccessEngine
         public string Encrypt(string pass, Byte[] desKey, Byte[] desIV)
         {
             string str = pass;
-            byte[] bytIn = System.Text.Encoding.ASCII.GetBytes(str);
+            byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(str);
             MemoryStream ms = new MemoryStream(bytIn);
             MemoryStream msOut = new MemoryStream();
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
@@ -101,16 +101,14 @@ namespace DataAccessEngine
             }
 
             byte[] bytOut = new byte[c];
-            string s = "";
             for (int i = 0; i < bytOut.Length; i++)
             {
                 bytOut[i] = b[i];
-                s = s + (char)bytOut[i];
             }
 
             msOut.Close();
 
-            return s;
+            return System.Text.Encoding.UTF8.GetString(bytOut);
         }
 
     }

@@ -16,6 +16,7 @@ namespace DataAccessEngine.Tests
         [Theory]
         [InlineData("secret")]
         [InlineData("secret4")] // its cipher text holds a zero byte
+        [InlineData("café")] // not ASCII
         public void EncryptedTextDecryptsBack(string text)
         {
             DataSecurity security = new DataSecurity();
