@@ -74,7 +74,7 @@ namespace DataAccessEngine
                             System.Data.SqlClient.SqlCommand mySqlcmd = new System.Data.SqlClient.SqlCommand();
                             try
                             {
-                                mySqlcmd.CommandText = "SELECT @@CONNECTIONS AS 'connections'";
+                                mySqlcmd.CommandText = "SELECT COUNT(*) AS 'connections' FROM sys.dm_exec_connections";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = SqlCnn;
 
@@ -150,7 +150,7 @@ namespace DataAccessEngine
                             {
                                 // Counts rows in the server's session view, so the result includes
                                 // sessions other than this application's own.
-                                mySqlcmd.CommandText = "SELECT COUNT(*) AS 'connections' FROM v$session";
+                                mySqlcmd.CommandText = "SELECT COUNT(*) AS \"connections\" FROM v$session";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = OracleCnn;
 
@@ -264,7 +264,7 @@ namespace DataAccessEngine
                             {
                                 // The result is read under the alias 'connections'. Keep the alias
                                 // and the reader key below in step when editing the text.
-                                mySqlcmd.CommandText = "SELECT COUNT(*) AS 'connections' FROM v$parameter WHERE name = 'sessions'";
+                                mySqlcmd.CommandText = "SELECT value AS \"connections\" FROM v$parameter WHERE name = 'sessions'";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = OracleCnn;
 
@@ -301,7 +301,7 @@ namespace DataAccessEngine
                             {
                                 // The alias 'row' must match the key used in the reader below, or
                                 // the lookup throws and the method returns -1.
-                                mySqlcmd.CommandText = "SELECT ROW_COUNT() AS 'row'";
+                                mySqlcmd.CommandText = "SELECT @@ROWCOUNT AS 'row'";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = SqlCnn;
 
@@ -487,7 +487,7 @@ namespace DataAccessEngine
                             {
                                 // Only the first banner row is read, even when the view returns
                                 // several.
-                                mySqlcmd.CommandText = "SELECT BANNER as 'Oracle_Version' FROM V$VERSION;";
+                                mySqlcmd.CommandText = "SELECT BANNER as \"Oracle_Version\" FROM V$VERSION";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = OracleCnn;
 
@@ -708,7 +708,7 @@ namespace DataAccessEngine
                             {
                                 // The alias 'Today' is the reader key below. A failure anywhere
                                 // returns null.
-                                mySqlcmd.CommandText = "SELECT NOW() AS 'Today'";
+                                mySqlcmd.CommandText = "SELECT SYSDATE AS \"Today\" FROM dual";
                                 mySqlcmd.CommandType = System.Data.CommandType.Text;
                                 mySqlcmd.Connection = OracleCnn;
 
@@ -839,7 +839,7 @@ namespace DataAccessEngine
                                 // The name reaches this concatenation only after passing the
                                 // pattern check above. Keep that check in front of this line
                                 // whenever the pattern or the text changes.
-                                mySqlcmd.CommandText = "SELECT " + OracleSequenceName + ".CURRVAL AS 'Identity' FROM DUAL";
+                                mySqlcmd.CommandText = "SELECT " + OracleSequenceName + ".CURRVAL AS \"Identity\" FROM DUAL";
 
                                 Oracle.DataAccess.Client.OracleDataReader r;
                                 r = mySqlcmd.ExecuteReader();

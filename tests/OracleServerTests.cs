@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Oracle.DataAccess.Client;
 using Xunit;
 
 namespace DataAccessEngine.Tests
@@ -24,15 +25,15 @@ namespace DataAccessEngine.Tests
                     Providers.Parameters(DatabaseType.Oracle, ("name", "n" + i))));
             Assert.Equal(3, information.LastIdentity());
             Assert.Equal(3L, new DataQuery(As("scott"), DatabaseType.Oracle).GetDataRow("SELECT MAX(id) AS id FROM items")["id"]);
+            // SQL%ROWCOUNT and sql%bulk_exceptions are PL/SQL's alone: Oracle refuses both queries.
             Assert.True(transaction.ExecuteNoneQuery(CommandType.Text, "UPDATE items SET name = 'x' WHERE id > 1"));
-            Assert.Equal(2, information.RowCount());
-
+            Assert.Equal(-1, information.RowCount());
             Assert.False(transaction.ExecuteNoneQuery(CommandType.Text, "INSERT INTO no_such_table VALUES (1)"));
-            Assert.Equal(2, information.TotalErrors());
+            Assert.Equal(-1, information.TotalErrors());
             Assert.Equal(1, information.ConnectionsNumber());
             new DataAdministration(As("hr"), DatabaseType.Oracle).Username();
             Assert.Equal(2, information.ConnectionsNumber());
-            Assert.Equal(1, information.MaxConnection());   // the code counts the 'sessions' rows of v$parameter
+            Assert.Equal(OracleConnection.SessionsParameter, information.MaxConnection());
 
             string sqlite = new DataQuery("Data Source=" + file, DatabaseType.SQLite).GetDataRow("SELECT sqlite_version() AS v")["v"].ToString();
             Assert.EndsWith(" " + sqlite, information.Version());

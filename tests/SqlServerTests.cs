@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
+using System.Threading;
 using Xunit;
 
 namespace DataAccessEngine.Tests
@@ -31,9 +33,12 @@ namespace DataAccessEngine.Tests
             Assert.False(transaction.ExecuteNoneQuery(CommandType.StoredProcedure, "no_such_procedure"));
             Assert.Equal(errors + 2, information.TotalErrors());
 
-            int logins = information.ConnectionsNumber();
+            int connections = information.ConnectionsNumber();
             new DataAdministration(cnn + ";Application Name=second", DatabaseType.Sql).Username();
-            Assert.Equal(logins + 1, information.ConnectionsNumber());
+            Assert.Equal(connections + 1, information.ConnectionsNumber());
+            // Once the pools close theirs, the one connection in use is the one that asks.
+            SqlConnection.ClearAllPools();
+            Assert.True(SpinWait.SpinUntil(() => information.ConnectionsNumber() == 1, 5000));
             Assert.Equal(SqlServer.MaxConnections, information.MaxConnection());
 
             string sqlite = new DataQuery("Data Source=" + Providers.NewFile(), DatabaseType.SQLite).GetDataRow("SELECT sqlite_version() AS v")["v"].ToString();

@@ -2,9 +2,10 @@
 // be had. The types DataAccessEngine calls, handing on to SQLite in the file named by the connection
 // string's Data Source; `:name` parameters are bound by name. It plays the server too: it answers
 // the Oracle SQL that the library sends (USER, sys_context, GRANT/REVOKE kept in USER_TAB_PRIVS,
-// v$session, v$parameter, V$VERSION, SQL%ROWCOUNT, sql%bulk_exceptions.count, NOW(), sequences
-// with NEXTVAL and CURRVAL) from its own state and the SQLite file. As ODP.NET pools connections,
-// every connection with one connection string carries on one session.
+// v$session, v$parameter, V$VERSION, SYSDATE, sequences with NEXTVAL and CURRVAL) from its own
+// state and the SQLite file, and refuses what Oracle refuses: a quoted string as a column alias, a
+// closing semicolon, and what SQLite lacks, such as NOW() or the PL/SQL-only SQL%ROWCOUNT. As
+// ODP.NET pools connections, every connection with one connection string carries on one session.
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -21,7 +22,7 @@ namespace Oracle.DataAccess.Client
 
         private sealed class Session
         {
-            public int Id, RowCount, Errors;
+            public int Id;
             public string DataSource, User;
             public Dictionary<string, long> CurrentValues = new Dictionary<string, long>();
         }
@@ -63,7 +64,11 @@ namespace Oracle.DataAccess.Client
 
         internal override string Translate(string text, SQLiteCommand command)
         {
-            Match grant = Regex.Match(text, @"^\s*(?:(GRANT)|REVOKE)\s+(\w+)\s+ON\s+(?:\w+\.)?(\w+)\s+(?(1)TO|FROM)\s+(\w+)\s*;?\s*$", RegexOptions.IgnoreCase);
+            if (Regex.IsMatch(text, @"\bAS\s+'", RegexOptions.IgnoreCase))
+                throw new InvalidOperationException("ORA-00923: FROM keyword not found where expected");
+            if (Regex.IsMatch(text, @";\s*$"))
+                throw new InvalidOperationException("ORA-00911: invalid character");
+            Match grant = Regex.Match(text, @"^\s*(?:(GRANT)|REVOKE)\s+(\w+)\s+ON\s+(?:\w+\.)?(\w+)\s+(?(1)TO|FROM)\s+(\w+)\s*$", RegexOptions.IgnoreCase);
             if (grant.Success)
             {
                 object[] privilege = { "@ora_grantee", grant.Groups[4].Value.ToUpperInvariant(), "@ora_table", grant.Groups[3].Value.ToUpperInvariant(),
@@ -79,7 +84,7 @@ namespace Oracle.DataAccess.Client
                     throw new InvalidOperationException("ORA-01927: cannot REVOKE privileges you did not grant");
                 return "DELETE" + Granted;
             }
-            Match sequence = Regex.Match(text, @"^\s*CREATE\s+SEQUENCE\s+(?:\w+\.)?(\w+)\s*;?\s*$", RegexOptions.IgnoreCase);
+            Match sequence = Regex.Match(text, @"^\s*CREATE\s+SEQUENCE\s+(?:\w+\.)?(\w+)\s*$", RegexOptions.IgnoreCase);
             if (sequence.Success)
             {
                 command.Parameters.AddWithValue("@ora_sequence", sequence.Groups[1].Value.ToUpperInvariant());
@@ -113,18 +118,10 @@ namespace Oracle.DataAccess.Client
                 command.Parameters.AddWithValue(key, value);
                 return key;
             }, RegexOptions.IgnoreCase);
-            command.Parameters.AddWithValue("@ora_rowcount", session.RowCount);
-            command.Parameters.AddWithValue("@ora_errors", session.Errors);
             command.Parameters.AddWithValue("@ora_user", session.User);
-            text = Regex.Replace(text, @"\bsql%rowcount\b", "@ora_rowcount", RegexOptions.IgnoreCase);
-            text = Regex.Replace(text, @"\bsql%bulk_exceptions\.count\b", "@ora_errors", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bsys_context\s*\(\s*'USERENV'\s*,\s*'SESSION_USER'\s*\)|\bUSER\b", "@ora_user", RegexOptions.IgnoreCase);
-            return Regex.Replace(text, @"\bNOW\s*\(\s*\)", "datetime('now', 'localtime')", RegexOptions.IgnoreCase);
+            return Regex.Replace(text, @"\bSYSDATE\b", "datetime('now', 'localtime')", RegexOptions.IgnoreCase);
         }
-
-        internal override void Executed(int rows) { session.RowCount = rows; }
-
-        internal override void Failed() { session.Errors++; }
     }
 
     public class OracleParameter : StandInParameter

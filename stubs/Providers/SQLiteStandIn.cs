@@ -47,10 +47,6 @@ namespace DataAccessEngine.StandIns
 
         // Lets a stand-in that plays the server too rewrite its own dialect before SQLite sees it.
         internal virtual string Translate(string text, SQLiteCommand command) { return text; }
-
-        internal virtual void Executed(int rows) { }
-
-        internal virtual void Failed() { }
     }
 
     public abstract class StandInParameter
@@ -83,34 +79,13 @@ namespace DataAccessEngine.StandIns
             return command;
         }
 
-        public int ExecuteNonQuery()
-        {
-            try
-            {
-                int rows = Prepare().ExecuteNonQuery();
-                Connection.Executed(rows);
-                return rows;
-            }
-            catch (Exception)
-            {
-                Connection.Failed();
-                throw;
-            }
-        }
+        public int ExecuteNonQuery() { return Prepare().ExecuteNonQuery(); }
 
         internal SQLiteDataReader Run()
         {
-            try
-            {
-                SQLiteDataReader reader = Prepare().ExecuteReader();
-                Connection.Readers.Add(reader);
-                return reader;
-            }
-            catch (Exception)
-            {
-                Connection.Failed();
-                throw;
-            }
+            SQLiteDataReader reader = Prepare().ExecuteReader();
+            Connection.Readers.Add(reader);
+            return reader;
         }
     }
 

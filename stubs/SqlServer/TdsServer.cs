@@ -1,9 +1,9 @@
 // Stand-in, not SQL Server: no SQL Server can be had here. A small TDS 7.4 server on a loopback port,
 // without encryption, for System.Data.SqlClient. Each statement is handed on to SQLite, in the file
 // given as a setting; the server facts and permissions that DataAccessEngine asks of SQL Server
-// (SYSTEM_USER, USER, @@CONNECTIONS, @@MAX_CONNECTIONS, ROW_COUNT(), @@VERSION, @@TOTAL_ERRORS,
-// GETDATE(), @@IDENTITY, GRANT and REVOKE kept in the table database_permissions) come from its
-// own state and the SQLite file.
+// (SYSTEM_USER, USER, sys.dm_exec_connections, @@MAX_CONNECTIONS, @@ROWCOUNT, @@VERSION,
+// @@TOTAL_ERRORS, GETDATE(), @@IDENTITY, GRANT and REVOKE kept in the table database_permissions)
+// come from its own state and the SQLite file. What SQLite lacks, such as ROW_COUNT(), is refused.
 // Start: dotnet run --project stubs/SqlServer -- [port, 14330] [SQLite file, sqlserver.db] [max connections, 100]
 using System;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ namespace DataAccessEngine.SqlServerStandIn
         private readonly string databaseFile;
         private readonly int maxConnections;
         private TcpListener listener;
-        private int logins, totalErrors, openConnections;
+        private int totalErrors, openConnections;
 
         public TdsServer(string databaseFile, int maxConnections)
         {
@@ -96,10 +96,7 @@ namespace DataAccessEngine.SqlServerStandIn
                     {
                         counted = server.openConnections < server.maxConnections;
                         if (counted)
-                        {
                             server.openConnections++;
-                            server.logins++;
-                        }
                     }
                     TokenWriter reply = new TokenWriter();
                     if (!counted)
@@ -321,7 +318,7 @@ namespace DataAccessEngine.SqlServerStandIn
                     lock (server)
                     {
                         command.Parameters.AddWithValue("@tds_login", login);
-                        command.Parameters.AddWithValue("@tds_connections", server.logins);
+                        command.Parameters.AddWithValue("@tds_connections", server.openConnections);
                         command.Parameters.AddWithValue("@tds_max_connections", server.maxConnections);
                         command.Parameters.AddWithValue("@tds_total_errors", server.totalErrors);
                     }
@@ -374,12 +371,12 @@ namespace DataAccessEngine.SqlServerStandIn
                         ? "INSERT OR IGNORE INTO database_permissions VALUES (@tds_grantee, @tds_object, @tds_permission)"
                         : "DELETE FROM database_permissions WHERE grantee = @tds_grantee AND object_name = @tds_object AND permission_name = @tds_permission";
                 }
-                sql = Regex.Replace(sql, @"@@CONNECTIONS\b", "@tds_connections", RegexOptions.IgnoreCase);
+                sql = Regex.Replace(sql, @"\bsys\.dm_exec_connections\b", "(WITH RECURSIVE c(session_id) AS (SELECT 1 UNION ALL SELECT session_id + 1 FROM c WHERE session_id < @tds_connections) SELECT session_id FROM c)", RegexOptions.IgnoreCase);
                 sql = Regex.Replace(sql, @"@@MAX_CONNECTIONS\b", "@tds_max_connections", RegexOptions.IgnoreCase);
                 sql = Regex.Replace(sql, @"@@TOTAL_ERRORS\b", "@tds_total_errors", RegexOptions.IgnoreCase);
                 sql = Regex.Replace(sql, @"@@IDENTITY\b", "@tds_identity", RegexOptions.IgnoreCase);
                 sql = Regex.Replace(sql, @"@@VERSION\b", "('SQL Server stand-in over SQLite ' || sqlite_version())", RegexOptions.IgnoreCase);
-                sql = Regex.Replace(sql, @"\bROW_COUNT\s*\(\s*\)", "@tds_row_count", RegexOptions.IgnoreCase);
+                sql = Regex.Replace(sql, @"@@ROWCOUNT\b", "@tds_row_count", RegexOptions.IgnoreCase);
                 sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)", "datetime('now', 'localtime')", RegexOptions.IgnoreCase);
                 return Regex.Replace(sql, @"(?<![@\w])(SYSTEM_USER|USER)\b", "@tds_login", RegexOptions.IgnoreCase);
             }
