@@ -68,7 +68,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -99,7 +99,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -130,7 +130,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -164,7 +164,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -195,7 +195,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -226,7 +226,7 @@ namespace DataAccessEngine
             }
             catch (Exception ex)
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return null;
             }
         }
@@ -272,7 +272,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }
@@ -315,7 +315,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }
@@ -356,7 +356,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }
@@ -396,7 +396,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }
@@ -437,7 +437,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }
@@ -477,7 +477,7 @@ namespace DataAccessEngine
             }
             catch
             {
-                cmd.Connection.Close();
+                cmd.Connection?.Close();
                 return false;
             }
         }

@@ -102,7 +102,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -135,7 +135,7 @@ namespace DataAccessEngine
                             catch (Exception)
                             {
                                 // Only the failure path closes the connection explicitly.
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -174,7 +174,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -211,7 +211,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -248,7 +248,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -285,7 +285,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -322,7 +322,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -360,7 +360,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -396,7 +396,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -435,7 +435,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -471,7 +471,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -508,7 +508,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -544,7 +544,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -582,7 +582,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -618,7 +618,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -658,7 +658,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -693,7 +693,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -729,7 +729,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return null;
                             }
                         }
@@ -769,7 +769,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -804,7 +804,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }
@@ -860,7 +860,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return -1;
                             }
                         }

@@ -89,7 +89,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 // Null means any failure, whether in the query, the connection or the provider;
                 // the exception is dropped, so callers must check for null.
                 return null;
@@ -121,7 +121,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 return null;
             }
 
@@ -149,7 +149,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 return null;
             }
         }
@@ -176,7 +176,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 return null;
             }
         }
@@ -203,7 +203,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 return null;
             }
 
@@ -231,7 +231,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                dataSetCommand.Connection.Close();
+                dataSetCommand.Connection?.Close();
                 return null;
             }
             
@@ -293,7 +293,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 // Returns the table rather than null, unlike the DataSet and DataRow methods.
                 // Callers cannot tell a failure from an empty result without checking the columns.
                 return main_dt;
@@ -343,7 +343,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 return main_dt;
             }
 
@@ -389,7 +389,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 return main_dt;
             }
 
@@ -435,7 +435,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 return main_dt;
             }
 
@@ -481,7 +481,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 return main_dt;
             }
 
@@ -527,7 +527,7 @@ namespace DataAccessEngine
             }
             catch (Exception)
             {
-                getTableCommand.Connection.Close();
+                getTableCommand.Connection?.Close();
                 return main_dt;
             }
 
@@ -597,7 +597,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -650,7 +650,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -704,7 +704,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -756,7 +756,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -810,7 +810,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -862,7 +862,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -916,7 +916,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -968,7 +968,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -1023,7 +1023,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -1076,7 +1076,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -1130,7 +1130,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }
@@ -1182,7 +1182,7 @@ namespace DataAccessEngine
                 //If Error Occures
             catch (Exception)
             {
-                myCommand.Connection.Close();
+                myCommand.Connection?.Close();
                 return null;
             }
         }

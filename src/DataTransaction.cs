@@ -81,7 +81,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -114,7 +114,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -144,7 +144,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -174,7 +174,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -204,7 +204,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -232,7 +232,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -262,7 +262,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -291,7 +291,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -321,7 +321,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -351,7 +351,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -381,7 +381,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }
@@ -410,7 +410,7 @@ namespace DataAccessEngine
                             }
                             catch (Exception)
                             {
-                                mySqlcmd.Connection.Close();
+                                mySqlcmd.Connection?.Close();
                                 return false;
                             }
                         }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO;
 using Xunit;
 
 namespace DataAccessEngine.Tests
@@ -64,6 +65,19 @@ namespace DataAccessEngine.Tests
             object wrongType = type == DatabaseType.SQLite ? Providers.Parameters(DatabaseType.MySql, ("id", 1)) : Providers.Parameters(DatabaseType.SQLite, ("id", 1));
             Assert.Throws<InvalidCastException>(() => query.GetDataRow("SELECT 1", wrongType));
             Assert.Throws<InvalidCastException>(() => transaction.ExecuteNoneQuery(CommandType.Text, "SELECT 1", wrongType));
+        }
+
+        [Fact]
+        public void AConnectionThatCannotOpenGivesTheFailureAnswers()
+        {
+            string file = "Data Source=" + Path.Combine(Providers.NewFile(), "no_such.db");
+            DataQuery query = new DataQuery(file, DatabaseType.SQLite);
+            Assert.Null(query.GetDataSet("SELECT 1"));
+            Assert.Empty(query.GetDataTable("SELECT 1").Columns);
+            Assert.Null(query.GetDataRow("SELECT 1"));
+            Assert.False(new DataTransaction(file, DatabaseType.SQLite).ExecuteNoneQuery(CommandType.Text, "SELECT 1"));
+            Assert.Equal(-1, new DataInformation(file + ";User Id=scott", DatabaseType.Oracle).ConnectionsNumber());
+            Assert.Null(new DataAdministration(file + ";User Id=scott", DatabaseType.Oracle).Username());
         }
     }
 }
