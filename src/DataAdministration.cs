@@ -3,11 +3,9 @@ using System.Data;
 using System.Data.SQLite;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using System.Data.Sql;
 using System.Data.Odbc;
 using MySql.Data.MySqlClient;
 using Oracle.DataAccess.Client;
-using DataAccessEngine;
 
 namespace DataAccessEngine
 {
@@ -66,7 +64,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
@@ -97,7 +95,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
@@ -128,7 +126,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
@@ -162,7 +160,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
@@ -193,7 +191,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
@@ -224,7 +222,7 @@ namespace DataAccessEngine
                     return null;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 cmd.Connection?.Close();
                 return null;
