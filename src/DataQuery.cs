@@ -582,8 +582,7 @@ namespace DataAccessEngine
                     myCommand.Connection.Close();
 
                     // Always index 0, since exactly one row was added just above.
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -637,8 +636,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -691,8 +689,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -743,8 +740,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -797,8 +793,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -849,8 +844,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -903,8 +897,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -955,8 +948,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -1010,8 +1002,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -1063,8 +1054,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -1117,8 +1107,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else
@@ -1169,8 +1158,7 @@ namespace DataAccessEngine
                     //Closing The Connection
                     myCommand.Connection.Close();
 
-                    DataRow main_row = main_dt.Rows[0];
-                    return main_row;
+                    return main_dt.Rows[0];
 
                 }
                 else

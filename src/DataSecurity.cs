@@ -31,9 +31,7 @@ namespace DataAccessEngine
 
         public string Encrypt(string pass, Byte[] desKey, Byte[] desIV)
         {
-            string str = pass;
-            byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(str);
-            MemoryStream ms = new MemoryStream(bytIn);
+            byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(pass);
             MemoryStream msOut = new MemoryStream();
             DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 
@@ -42,30 +40,17 @@ namespace DataAccessEngine
             ICryptoTransform desencrypt = des.CreateEncryptor();
             CryptoStream cs = new CryptoStream(msOut, desencrypt, CryptoStreamMode.Write);
 
-            byte[] bytTemp = new byte[ms.Length];
-            ms.Read(bytTemp, 0, bytTemp.Length);
-
-            cs.Write(bytTemp, 0, bytTemp.Length);
+            cs.Write(bytIn, 0, bytIn.Length);
             cs.Close();
 
             msOut.Flush();
             byte[] b = msOut.ToArray();
-            int c = 0, i;
-            for (i = 0; i < b.Length; i++)
-            {
-                if (b[i] != 0)
-                    c++;
-            }
-
-            byte[] bytOut = new byte[b.Length];
             string s = "";
-            for (i = 0; i < bytOut.Length; i++)
+            for (int i = 0; i < b.Length; i++)
             {
-                bytOut[i] = b[i];
-                s = s + (char)bytOut[i];
+                s = s + (char)b[i];
             }
 
-            ms.Close();
             msOut.Close();
 
             return s;
